@@ -62,6 +62,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         list.Add("GetReward");
         list.Add("UpdateLevel");
         list.Add("GetGrid");
+        list.Add("GetStuff");
         return list;
     }
 

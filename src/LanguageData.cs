@@ -1,0 +1,5 @@
+public class LanguageData
+{
+    public string Chinese;
+    public string English;
+}

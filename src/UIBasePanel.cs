@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public delegate void DelegateOnClick();
+
+public class UIBasePanel : MonoBehaviour
+{
+}
