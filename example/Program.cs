@@ -45,7 +45,7 @@ public static class Scene
         var ui = Node(name, parent, false);
         Picture(Node("Bg", ui.transform));
         get = Node("Get", ui.transform).transform;
-        close = Tap("Btn_Close", get);
+        close = Tap("Btn_Close", get, "Sprite/UI/Close");
         return ui;
     }
 

@@ -103,6 +103,8 @@ public class FullScreenDialogBase : MonoBehaviour
         m_BGImage.enabled = true;
         background.gameObject.SetActive(true);
         background.alpha = 0f;
+        // A fade-out still running from Hide would deactivate the background just shown.
+        background.DOKill(false);
         m_WindowCG.alpha = 0f;
         // SetUpdate(true) is needed here; with the game paused a scaled-time fade would never
         // advance.

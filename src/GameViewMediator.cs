@@ -203,7 +203,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         if (dataModel.Exp >= DataManager.LevelDatas[dataModel.Level - 1].Exp)
         {
             //下一个等级，经验值重算
-            var left = (int)(dataModel.Exp - View.Slider_Level.maxValue);
+            var left = dataModel.Exp - DataManager.LevelDatas[dataModel.Level - 1].Exp;
             dataModel.Level++;
             dataModel.Exp = left;
 
@@ -636,6 +636,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
                 ExternalManager.TrackEvent("SpeedUp", "AdPlayFailed");
                 break;
         }
+        MonoSingleton<GameManager>.Instance.CallbackType = AdCallbackType.None;
     }
 
     public void AdCallback()
@@ -813,8 +814,8 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
     /// </summary>
     public void UpdateMission()
     {
-        // Level 25 is the top shovel, so the mission text stops changing there.
-        if (dataModel.MaxShovelLevel == 25) return;
+        // After the last mission (25) the panel stays hidden.
+        if (dataModel.MissionLevel > 25) { View.UI_Mission.SetActive(false); return; }
         if (dataModel.MaxShovelLevel < dataModel.MissionLevel)
         {
             View.UI_Mission.transform.Find("Unfinished").gameObject.SetActive(true);
