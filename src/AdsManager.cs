@@ -184,11 +184,16 @@ public class AdsManager : MonoBehaviour
         // Requests Android external storage write permission every time a rewarded video is asked
         // for.
         ExternalManager.GetPermision("android.permission.WRITE_EXTERNAL_STORAGE", "开启权限");
-        // Reward and failure reach the game screen through the SDK callbacks set in PreloadAd.
+        // Reward and failure of a shown ad reach the game screen through the SDK callbacks set in
+        // PreloadAd; with no ad ready the caller hears of it through cancelFun.
         bool flag = Together.TGSDK.CouldShowAd(VideoAdBlockId);
         if (flag)
         {
             Together.TGSDK.ShowAd(VideoAdBlockId);
+        }
+        else
+        {
+            cancelFun();
         }
         Debug.Log(VideoAdBlockId);
     }

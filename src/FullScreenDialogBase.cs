@@ -148,6 +148,8 @@ public class FullScreenDialogBase : MonoBehaviour
 
     public virtual void Hide(Action action)
     {
+        // Cleared at once, so Escape pressed during the fade-out does not start Hide again.
+        isShow = false;
         background.alpha = 1f;
         // Input is cut off at once rather than after the fade-out.
         m_WindowCG.blocksRaycasts = false;
@@ -165,9 +167,6 @@ public class FullScreenDialogBase : MonoBehaviour
             m_WindowCG.DOFade(0f, animateTime).OnComplete(() =>
             {
                 m_WindowCG.gameObject.SetActive(false);
-                // isShow stays true through the fade-out, so Escape pressed meanwhile starts Hide
-                // again.
-                isShow = false;
                 // Restores timeScale to 1, not to whatever it was before Show.
                 if (showWithPause)
                     Time.timeScale = 1;
@@ -183,7 +182,6 @@ public class FullScreenDialogBase : MonoBehaviour
                 Time.timeScale = 1;
             m_WindowCG.gameObject.SetActive(false);
             m_WindowCG.alpha = 0f;
-            isShow = false;
             if (action != null)
             {
                 action();

@@ -369,6 +369,8 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
 
     public void GetReward(Number money)
     {
+        // The money is credited even when the popup is not shown.
+        UpdateMoney(money, OperationMode.Add);
         if (JudgeTipsOpened()) return;
         if (dataModel.IsFirstPlay)
         {
@@ -380,8 +382,6 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         ui.Find("Get").Find("Text").GetComponent<Text>().text = money.ToString();
         ui.Find("Get").DOScale(1, 0.1f).ChangeStartValue(Vector3.zero);
         ui.Find("Bg").GetComponent<Image>().DOColor(new Color(0, 0, 0, 0.5f), 0.1f).ChangeStartValue(Color.clear);
-
-        UpdateMoney(money, OperationMode.Add);
 
         dataModel.Reward = money;
     }
@@ -445,7 +445,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
                 AdCallback();
             }, () =>
             {
-                ShowTips(MonoSingleton<LanguageManager>.Instance[41]);
+                AdFailedCallback();
 
             }, AdsManager.blockids[3]);
 

@@ -22,7 +22,7 @@ public class NativeSDK
     }
 
     public static void Share (string link, string title, string filePath) {
-        ExternalManager.ShareApp (link, title);
+        ExternalManager.ShareApp (link, title, filePath);
     }
 
     public static void BuyProduct(string sid)

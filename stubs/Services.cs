@@ -79,7 +79,7 @@ public static class ExternalManager
     public static void LoginGC() { Debug.Log("[ExternalManager] LoginGC"); }
     public static void Leaderboard(int score, string leaderboardId) { Debug.Log("[ExternalManager] Leaderboard " + score + " " + leaderboardId); }
     public static void ShowLeadboard(string leaderboardId) { Debug.Log("[ExternalManager] ShowLeadboard " + leaderboardId); }
-    public static void ShareApp(string link, string title) { Debug.Log("[ExternalManager] ShareApp " + link + " " + title); }
+    public static void ShareApp(string link, string title, string imagePath) { Debug.Log("[ExternalManager] ShareApp " + link + " " + title + " " + imagePath); }
     public static void GetPermision(string permission, string message) { Debug.Log("[ExternalManager] GetPermision " + permission + " " + message); }
     public static void TrackEvent(string eventName, string label) { Debug.Log("[ExternalManager] TrackEvent " + eventName + " " + label); }
 

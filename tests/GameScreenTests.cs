@@ -183,11 +183,11 @@ public class GameScreenTests
         var money = M.Money;
         M.GetMoneyLastTime = N(80);
         foreach (var name in new[] { "GetReward", "GetStuff", "GetMoney" }) Send(name);
-        Assert.Equal((money, 1), (M.Money, popups.Count(p => p.activeSelf)));
+        Assert.Equal((money + N(150), 1), (M.Money, popups.Count(p => p.activeSelf))); // the reward is kept, its popup dropped
         Click("Btn_Close");
         Send("GetReward");
         Shows("UI_GetReward/Get/Text: 150");
-        Assert.Equal(money + N(150), M.Money);
+        Assert.Equal(money + N(300), M.Money);
         foreach (var p in popups) p.SetActive(true);
         for (int i = 0; i < 4; i++)
         {

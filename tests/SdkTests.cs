@@ -81,6 +81,7 @@ public class SdkTests
         var log = Tap("PlayVideoAd");
         Assert.Contains("[TGSDK] CouldShowAd " + Environment.NewLine, log);
         Assert.DoesNotContain("[TGSDK] ShowAd", log);
+        Assert.Contains("kai 广告播放失败", log); // no ad ready: the caller hears of it
         foreach (var shown in new[] { false, true }) { Tap("Banner"); Assert.Equal(shown, Scene.SdkPanel.GetComponent<UIButtonTapped>().isShowBanner); }
 
         var permission = "[ExternalManager] GetPermision android.permission.WRITE_EXTERNAL_STORAGE ";
@@ -89,7 +90,7 @@ public class SdkTests
             ("StaticAd", "[TGSDK] ShowAd " + AdsManager.InterstitialAdBlockiId),
             ("GetPermission", permission + "Please enable Write to External Storage permission to make the game function properly."),
             ("Pay", "[ExternalManager] BuyProduct 商品的id"),
-            ("Share", "[ExternalManager] ShareApp " + play + "summation Share Summation"),
+            ("Share", "[ExternalManager] ShareApp " + play + "summation Share Summation " + Application.persistentDataPath + "/screenshot.png"),
             ("RateApp", "[OpenURL] " + play + "puzzleblocks"),
             ("Weibo", "[OpenURL] http://weibo.com/1234567890"),
             ("Twitter", "[OpenURL] https://twitter.com/samplegamestudio"),
