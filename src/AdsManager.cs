@@ -146,8 +146,7 @@ public class AdsManager : MonoBehaviour
     public  bool IsReadyPlayAd(string VideoId)
     {
         // Asks the SDK whether the given block id has an ad ready to show.
-        bool flag = Together.TGSDK.CouldShowAd(VideoId);
-        return flag;
+        return Together.TGSDK.CouldShowAd(VideoId);
     }
     /// <summary>
     /// 插屏广告
@@ -156,10 +155,8 @@ public class AdsManager : MonoBehaviour
     {
         // The interstitial is shown only when the SDK reports it ready; otherwise nothing happens
         // and no callback is raised here.
-        bool flag = Together.TGSDK.CouldShowAd(InterstitialAdBlockiId);
-        if (flag) {
+        if (Together.TGSDK.CouldShowAd(InterstitialAdBlockiId)) {
             Together.TGSDK.ShowAd(InterstitialAdBlockiId);
-        } else {
         }
     }
 
@@ -169,9 +166,7 @@ public class AdsManager : MonoBehaviour
     /// <returns><c>true</c>, if incentivize available was ised, <c>false</c> otherwise.</returns>
     public static bool IsReadyIncentivizeAds(string VideoAdBlockId)
     {
-        bool b = false;
-        b = true;
-        return b;
+        return true;
     }
 
     /// <summary>
@@ -186,8 +181,7 @@ public class AdsManager : MonoBehaviour
         ExternalManager.GetPermision("android.permission.WRITE_EXTERNAL_STORAGE", "开启权限");
         // Reward and failure of a shown ad reach the game screen through the SDK callbacks set in
         // PreloadAd; with no ad ready the caller hears of it through cancelFun.
-        bool flag = Together.TGSDK.CouldShowAd(VideoAdBlockId);
-        if (flag)
+        if (Together.TGSDK.CouldShowAd(VideoAdBlockId))
         {
             Together.TGSDK.ShowAd(VideoAdBlockId);
         }
