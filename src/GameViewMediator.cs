@@ -16,9 +16,6 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
 
     public static GameViewMediator instance;
     public bool AdActive = false;
-    private static Dictionary<string, int> bl;
-    private static AdsManager.OnCallBack bm;
-    private static AdsManager.OnCallBack bn;
     private DateTime lastFreeShovelDate = DateTime.Now;
     public GameViewMediator(string mediatorName, object viewComponent) : base(mediatorName, viewComponent)
     {
@@ -30,7 +27,6 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         View.CallBackOnClickPause = OpenPause;
         View.CallBackOnClickStore = OpenStore;
         View.CallBackOnClickRank = OnClickRank;
-        View.CallbackOnClickBack = OnClickBack;
         View.CallBackOnClickCreate = OnClickCreate;
 
         View.CallbackOnClickGather = OnClickGather;
@@ -225,7 +221,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
                 GetStuff(MonoSingleton<LanguageManager>.Instance[28], true);
             }
         }
-        View.Slider_Level.maxValue = (float)DataManager.LevelDatas[dataModel.Level - 1].Exp;
+        View.Slider_Level.maxValue = DataManager.LevelDatas[dataModel.Level - 1].Exp;
         View.Slider_Level.DOValue(dataModel.Exp, 0.1f);
         View.Text_Level.text = string.Format("Lv.{0}", dataModel.Level.ToString());
 
@@ -356,7 +352,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         ui.Find("Bg").GetComponent<Image>().DOColor(new Color(0, 0, 0, 0.5f), 0.1f).ChangeStartValue(Color.clear);
 
         // Example: 3725 seconds gives 1h 2m 5s.
-        var h = (int)GameManager.Instance.offlineTimeDur / (3600);
+        var h = (int)GameManager.Instance.offlineTimeDur / 3600;
         var m = (int)(GameManager.Instance.offlineTimeDur - h * 3600) / 60;
         var s = (int)GameManager.Instance.offlineTimeDur - h * 3600 - m * 60;
         var offline = string.Format("你离开了{0}小时{1}分钟{2}秒,获得了离线收益", h, m, s);
@@ -869,8 +865,7 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
 
     public bool JudgeTipsOpened()
     {
-        bool b = View.UI_GetNew.activeSelf || View.UI_GetMoney.activeSelf || View.UI_GetReward.activeSelf || View.UI_GetStuff.activeSelf;
-        return b;
+        return View.UI_GetNew.activeSelf || View.UI_GetMoney.activeSelf || View.UI_GetReward.activeSelf || View.UI_GetStuff.activeSelf;
     }
     public bool JudgeDraging()
     {
