@@ -140,10 +140,10 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         // Duration() makes the elapsed time non-negative even if the clock moved back.
         // lastFreeShovelDate starts at construction time, so a full interval must pass after the
         // screen opens before the badge can show.
-        var timeSpan1 = DateTime.Now.Subtract(lastFreeShovelDate).Duration();
+        var sinceFreeShovel = DateTime.Now.Subtract(lastFreeShovelDate).Duration();
         // The ad badge is hidden once the base shovel is affordable or while the free-shovel
         // cooldown runs. It is never shown here.
-        if (dataModel.Money >= DataCalculator.GetMoney(DataManager.ShovelDatas[0]) || timeSpan1.TotalSeconds < GameManager.Instance.freeShovelInterval)
+        if (dataModel.Money >= DataCalculator.GetMoney(DataManager.ShovelDatas[0]) || sinceFreeShovel.TotalSeconds < GameManager.Instance.freeShovelInterval)
         {
             View.Btn_Create.transform.Find("Ad").gameObject.SetActive(false);
         }
@@ -460,12 +460,12 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         }
         //判断金额是否足够
         var targetMoney = DataCalculator.GetMoney(data);
-        var timeSpan1 = DateTime.Now.Subtract(lastFreeShovelDate).Duration();
+        var sinceFreeShovel = DateTime.Now.Subtract(lastFreeShovelDate).Duration();
         // The ad badge appears only when every condition holds: the player cannot afford the
         // shovel, this is not already a free create, both ad flags are on, the free-shovel
         // interval has passed and an ad is ready.
         if (dataModel.Money < targetMoney && !(MonoSingleton<GameManager>.Instance.CallbackType == AdCallbackType.FreeCreate) && GameManager.Instance.AD_freeShovelOn &&
-            GameManager.Instance.isActiveGather && timeSpan1.TotalSeconds > GameManager.Instance.freeShovelInterval && AdsManager.IsReadyIncentivizeAds(AdsManager.blockids[3]))
+            GameManager.Instance.isActiveGather && sinceFreeShovel.TotalSeconds > GameManager.Instance.freeShovelInterval && AdsManager.IsReadyIncentivizeAds(AdsManager.blockids[3]))
             View.Btn_Create.transform.Find("Ad").gameObject.SetActive(true);
         // During a free create, lack of money does not block the shovel.
         if (dataModel.Money < targetMoney && !(MonoSingleton<GameManager>.Instance.CallbackType == AdCallbackType.FreeCreate))
@@ -522,13 +522,13 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
         foreach (var shovel in shovelDic)
         {
             var button = shovel.Key.gameObject;
-            var text = shovel.Key.transform.parent.Find("Btn_Lock").gameObject;
+            var lockButton = shovel.Key.transform.parent.Find("Btn_Lock").gameObject;
 
             shovel.Key.GetComponentInChildren<Text>().text = DataCalculator.GetMoney(shovel.Value).ToString();
             // Example: with MaxShovelLevel 7, store levels up to 4 can be bought.
             bool isOpened = shovel.Value.Level + 3 <= dataModel.MaxShovelLevel || shovel.Value.Level == 1;
             button.SetActive(isOpened);
-            text.SetActive(!isOpened);
+            lockButton.SetActive(!isOpened);
 
             var nameText = shovel.Key.transform.parent.Find("Name").GetComponent<Text>();
             // ShovelDatas is indexed as level - 1 here.
@@ -779,30 +779,30 @@ public class GameViewMediator : PureMVC.Patterns.Mediator
     {
         // The gift goes into the first empty cell without a gift. When all cells are taken, no
         // gift is made.
-        ShovelGrid null_grid = null;
+        ShovelGrid emptyGrid = null;
         foreach (var container in dataModel.shovels.Values)
         {
             if (!container.HasData && !container.Grid.HasGift)
             {
-                null_grid = container.Grid;
+                emptyGrid = container.Grid;
                 break;
             }
         }
 
-        if (null_grid == null)
+        if (emptyGrid == null)
         {
             return;
         }
 
         MonoSingleton<AudioController>.Instance.PlaySound(AudioType.Put);
-        var overflowGift = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/GiftBox"), null_grid.transform);
-        var gift = overflowGift.GetComponent<GiftBox>();
-        gift.grid = null_grid;
+        var giftObject = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Gift/GiftBox"), emptyGrid.transform);
+        var gift = giftObject.GetComponent<GiftBox>();
+        gift.grid = emptyGrid;
         // These flags keep later gifts and CreateShovel off this cell and block drag and press
         // until the gift is handled.
-        null_grid.HasGift = true;
-        null_grid.CannotDrag = true;
-        null_grid.CannotPress = true;
+        emptyGrid.HasGift = true;
+        emptyGrid.CannotDrag = true;
+        emptyGrid.CannotPress = true;
     }
 
     /// <summary>
