@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 public class ShopListener : MonoBehaviour {
-    public ShopListener() { }
     /// <summary>
     /// Only logs the result with the product id; grants nothing.
     /// </summary>
